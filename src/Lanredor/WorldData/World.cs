@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Lanredor.WorldData
+{
+    [System.Serializable]
+    public class World
+    {
+        public GameObject levelMenu;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine.UI;
+
+public class TextExtender : Text
+{
+    public void Set(string value)
+    {
+        text = value;
+    }
+}
