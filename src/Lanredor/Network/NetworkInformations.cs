@@ -15,6 +15,7 @@ namespace Lanredor.Network
         Ping ping = new Ping();
 
         public static NetworkInformations Instance;
+        public string[] pingIps = new string[] { "8.8.8.8", "208.67.222.222", "74.82.42.42", "85.194.81.182", "195.175.39.39", "180.76.76.76", "200.181.14.3", "197.189.228.154" };
 
         void Awake()
         {
@@ -62,6 +63,7 @@ namespace Lanredor.Network
         {
             OnNetworkChecked.menuController = null;
             OnNetworkChecked.assetController = null;
+            OnNetworkChecked.bannerAndInterstital = null;
         }
         public void StartCheckInternetReachabilityCoroutine(float recheckTime = -1)
         {
@@ -80,7 +82,6 @@ namespace Lanredor.Network
         }
         IEnumerator CheckInternetReachability(float recheckTime = -1)
         {
-            string[] pingIps = new string[] { "8.8.8.8", "208.67.222.222", "74.82.42.42", "85.194.81.182", "195.175.39.39", "180.76.76.76", "200.181.14.3", "197.189.228.154" };
             WaitForSeconds waitForTwoSeconds = null;
             if (recheckTime != -1)
             {
