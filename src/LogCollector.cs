@@ -29,6 +29,7 @@ public class LogCollector : MonoBehaviour
     private string BuildLog()
     {
         string[] logsPaths = Directory.GetFiles(this.applicationDataPath + FOLDERNAME, "*" + TEXTEXTENSION);
+        Array.Sort(logsPaths);
         int count = logsPaths.Length;
         StringBuilder stringBuilder = new StringBuilder();
         if (count > 0)
@@ -136,6 +137,7 @@ public class LogCollector : MonoBehaviour
         if (GeneralSettings.showSplash && !doNotCreateLogFirstTime) //Gross check for log writer
         {
             string[] logsPaths = Directory.GetFiles(applicationDataPath + FOLDERNAME, "*" + TEXTEXTENSION);
+            Array.Sort(logsPaths);
             WriteLogText(GetLogNumber(logsPaths), logsPaths);
         }
 
