@@ -82,15 +82,15 @@ namespace Lanredor.Network
         }
         IEnumerator CheckInternetReachability(float recheckTime = -1)
         {
-            WaitForSeconds waitForTwoSeconds = null;
+            WaitForSeconds waitForRecheckTime = null;
             if (recheckTime != -1)
             {
-                waitForTwoSeconds = new WaitForSeconds(recheckTime);
+                waitForRecheckTime = new WaitForSeconds(recheckTime);
             }
-            bool continuouslyLocal = true;
-            while (continuouslyLocal)
+            bool continuously = true;
+            while (continuously)
             {
-                if (recheckTime == -1) { continuouslyLocal = false; }
+                if (recheckTime == -1) { continuously = false; }
                 reachable = false;
                 for (int i = 0; i < pingIps.Length; i++)
                 {
@@ -106,7 +106,7 @@ namespace Lanredor.Network
                 OnNetworkChecked.Dispatch(reachable);
                 if (recheckTime != -1)
                 {
-                    yield return waitForTwoSeconds;
+                    yield return waitForRecheckTime;
                 }
             }
         }
