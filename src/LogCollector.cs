@@ -9,9 +9,7 @@ public class LogCollector : MonoBehaviour
 
     public byte[] CalculateBytes()
     {
-        string data = BuildLog();
-        var encoding = System.Text.Encoding.ASCII;
-        return encoding.GetBytes(data);
+        return Encoding.ASCII.GetBytes(BuildLog());
     }
 
     #region Delete the existing log in order to prevent from attaching to another user
@@ -28,7 +26,7 @@ public class LogCollector : MonoBehaviour
 
     private string BuildLog()
     {
-        string[] logsPaths = Directory.GetFiles(this.applicationDataPath + FOLDERNAME, "*" + TEXTEXTENSION);
+        string[] logsPaths = Directory.GetFiles(applicationDataPath + FOLDERNAME, "*" + TEXTEXTENSION);
         Array.Sort(logsPaths);
         int count = logsPaths.Length;
         StringBuilder stringBuilder = new StringBuilder();
@@ -36,14 +34,7 @@ public class LogCollector : MonoBehaviour
         {
             for (int i = 0; i < count; i++)
             {
-                if (i == 0)
-                {
-                    stringBuilder.Append(File.ReadAllText(logsPaths[i]));
-                }
-                else
-                {
-                    stringBuilder.Append(File.ReadAllText(logsPaths[i]));
-                }
+                stringBuilder.Append(File.ReadAllText(logsPaths[i]));
             }
 
             log = InsertSessionEnded(log);
@@ -59,7 +50,7 @@ public class LogCollector : MonoBehaviour
     private StringBuilder InsertSessionEnded(StringBuilder stringBuilder)
     {
         time = DateTime.Now.ToString(DATETIMEFORMAT);
-        stringBuilder.Insert(log.Length - 1, SEPPARATOR + this.SESSIONENDEDON + time + this.SEPPARATOR);
+        stringBuilder.Insert(log.Length - 1, SEPPARATOR + SESSIONENDEDON + time + SEPPARATOR);
         return stringBuilder;
     }
 
@@ -94,7 +85,7 @@ public class LogCollector : MonoBehaviour
 
     private void PrepareStringBuilderForLogging()
     {
-        time = System.DateTime.Now.ToString(DATETIMEFORMAT);
+        time = DateTime.Now.ToString(DATETIMEFORMAT);
         log = new StringBuilder();
         log.Append(SEPPARATOR + "SESSION STARTED ON " + time + SEPPARATOR + Environment.NewLine);
     }
@@ -121,7 +112,7 @@ public class LogCollector : MonoBehaviour
     {
         if (logType != LogType.Exception)
         {
-            log.AppendFormat("{0}: {1}", logType.ToString(), logString);
+            log.AppendFormat("{0}: {1}", logType, logString);
         }
         else
         {
