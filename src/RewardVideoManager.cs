@@ -4,8 +4,6 @@ public class RewardVideoManager : MonoBehaviour
 {
     #region Singelton
 
-    private static RewardVideoManager _instance;
-
     public static RewardVideoManager Instance { get; private set; }
 
     private void Awake()

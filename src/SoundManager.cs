@@ -5,8 +5,6 @@ public class SoundManager : MonoBehaviour
 {
     #region Singelton
 
-    private static SoundManager _instance;
-
     public static SoundManager Instance { get; private set; }
 
     private void Awake()
