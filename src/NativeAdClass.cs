@@ -70,7 +70,7 @@ public class NativeAdClass : MonoBehaviour
             GeneralSettings.gameOneNativeInfo.ToLower(), GeneralSettings.gameTwoNativeInfo.ToLower(),
             GeneralSettings.gameThreeNativeInfo.ToLower(), GeneralSettings.gameFourNativeInfo.ToLower()
         };
-        string thisGamePackageName = (GeneralSettings.GameName).ToLower();
+        string thisGamePackageName = GeneralSettings.GameName.ToLower();
         while (crossPromoPackageNames[crossPromoIndex].Contains(thisGamePackageName))
         {
             crossPromoIndex = Random.Range(0, crossPromoImagesLength);

@@ -29,8 +29,7 @@ public class RateUs : MonoBehaviour
         for (; ; )
         {
             yield return null;
-            var state = thankYouAnimation.GetCurrentAnimatorStateInfo(0);
-            if (!(state.normalizedTime < 1)) break;
+            if (thankYouAnimation.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1) break;
         }
             
         CloseRateUsWindow();
