@@ -1,4 +1,4 @@
-// One test a job, through the start's scene building and frames, then the rules that the jobs rest on.
+// The game's scripts run through the start's scene building and frames: what each does, then the rules it rests on.
 using System;
 using System.IO;
 using System.Linq;
@@ -12,7 +12,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     static readonly string[] Loopback = { "127.0.0.1" };
 
